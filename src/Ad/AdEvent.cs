@@ -1,4 +1,3 @@
-using Ixdalor.Core.Base.Util.Json;
 using System;
 
 namespace Ixdalor.Ad

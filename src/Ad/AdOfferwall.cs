@@ -6,7 +6,6 @@ using Ixdalor.Core.SDK;
 using Ixdalor.Core.Base.Common;
 using Ixdalor.Core.Base.Util;
 using System;
-using Ixdalor.Core.Base.Util.Json;
 
 namespace Ixdalor.Ad {
 
@@ -66,7 +65,7 @@ namespace Ixdalor.Ad {
             client.OnSuccess += (Dictionary<string, object> response) =>
             {
                 IDictionary result = DicUtil.GetDic(response, AdStrConst.result);
-                int count = DicUtil.GetInt(result, AdStrConst.count, defaultValue: 0);
+                int count = DicUtil.GetInt(result, AdStrConst.count, defaultVal: 0);
 
                 if (onSuccess != null)
                 {

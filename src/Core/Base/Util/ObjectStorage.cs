@@ -25,7 +25,7 @@ namespace Ixdalor.Core.Base.Util {
 				}
 				if(weakRef == null || weakRef.Target == null) {
 					weakRef = new WeakReference(new ObjectStorage());
-					storageMap.AddObj( prefName, weakRef);
+					DicUtil.AddObj( storageMap, prefName, weakRef);
 				}
 				ObjectStorage obj = (ObjectStorage)weakRef.Target;
 				obj.mPrefName = prefName;

@@ -117,8 +117,8 @@ namespace Ixdalor.Core.Base.Util
 						var writer = new StreamWriter(stream, encoding);
 						var serializer = new XmlSerializer(obj.GetType());
 						serializer.Serialize(writer, obj);
-						stream.Close();
 						writer.Close();
+						stream.Close();
 					}
 				} catch (Exception ex) {
 					MLog.e("Unable to write to " + name);
@@ -212,8 +212,8 @@ namespace Ixdalor.Core.Base.Util
 			            var writer = new StreamWriter(stream, UTF8Enc);
 			            var serializer = new XmlSerializer(obj.GetType());
 			            serializer.Serialize(writer, obj);
-			            stream.Close();
 			            writer.Close();
+			            stream.Close();
 			            MLog.ifo("save {0}.", path);
 			            return true;
 			        }

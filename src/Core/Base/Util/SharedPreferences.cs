@@ -145,7 +145,7 @@ namespace Ixdalor.Core.Base.Util
 				{
 					var updateParams = DicUtil.GetDic(param, Name.updateParams);
 					var removeParams = DicUtil.GetDic(param, Name.removeParams);
-					if(!updateParams.Exist() && !removeParams.Exist()) {
+					if(!DicUtil.Exist(updateParams) && !DicUtil.Exist(removeParams)) {
 						MLog.d("updateParams and removeParams is empty.");
 						return Command.DEFAULT_SUCCESS;
 					}
