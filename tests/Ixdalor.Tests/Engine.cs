@@ -13,7 +13,21 @@ namespace Ixdalor.Tests
     /// </summary>
     static class Engine
     {
+        public const string Verifier = "gbujPH6S0UHBYhoLCwaBNSPvv9Oauwru9EmxNrUd4Hk=";
+
         private static AdServer.AdServer server;
+
+        public static void Restart()
+        {
+            Ixdalor.Core.SDK.Platform.initialized = false;
+            Ixdalor.Core.SDK.Platform.Initialize();
+        }
+
+        public static void SaveConfig(string appId, string serverType = "test_service", string verifier = Verifier)
+        {
+            Ixdalor.Core.SDK.AppConfig.Save(appId, serverType, verifier, 1, 1);
+            Ixdalor.Core.SDK.AppConfig.ReLoad();
+        }
 
         public static void RunUntil(Func<bool> done, float seconds = 0.1f)
         {

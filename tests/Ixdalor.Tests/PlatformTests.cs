@@ -8,18 +8,16 @@ namespace Ixdalor.Tests
 {
     public class PlatformTests
     {
-        private const string Verifier = "gbujPH6S0UHBYhoLCwaBNSPvv9Oauwru9EmxNrUd4Hk=";
+        private const string Verifier = Engine.Verifier;
 
         private static void Restart()
         {
-            Platform.initialized = false;
-            Platform.Initialize();
+            Engine.Restart();
         }
 
         private static void SaveConfig(string appId, string serverType, string verifier)
         {
-            AppConfig.Save(appId, serverType, verifier, 1, 1);
-            AppConfig.ReLoad();
+            Engine.SaveConfig(appId, serverType, verifier);
         }
 
         [Fact]
