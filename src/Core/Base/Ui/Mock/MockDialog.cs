@@ -13,9 +13,17 @@ namespace Ixdalor.Core.Base.Ui.Mock
 
         private UnityEngine.GUIStyle style;
 
+        private static MockDialog dialog;
+
+        /// <summary>
+        /// One window at a time: a new message replaces the one shown.
+        /// </summary>
         public static void ShowDialog(string message, int width, int height, UnityEngine.Color color)
         {
-            var dialog = new UnityEngine.GameObject("MockDialog").AddComponent<MockDialog>();
+            if (dialog == null)
+            {
+                dialog = new UnityEngine.GameObject("MockDialog").AddComponent<MockDialog>();
+            }
             dialog.message = message;
             dialog.rect = new UnityEngine.Rect((UnityEngine.Screen.width - width) / 2f, (UnityEngine.Screen.height - height) / 2f, width, height);
             dialog.style = new UnityEngine.GUIStyle(UnityEngine.GUI.skin.box);
