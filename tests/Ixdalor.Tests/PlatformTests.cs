@@ -10,21 +10,11 @@ namespace Ixdalor.Tests
     {
         private const string Verifier = Engine.Verifier;
 
-        private static void Restart()
-        {
-            Engine.Restart();
-        }
-
-        private static void SaveConfig(string appId, string serverType, string verifier)
-        {
-            Engine.SaveConfig(appId, serverType, verifier);
-        }
-
         [Fact]
         public void StartsFromTheAppConfig()
         {
             Engine.Editor();
-            Restart();
+            Engine.Restart();
 
             Assert.True(Platform.initialized);
             Assert.Equal("2481", Platform.Instance.AppId);
@@ -48,7 +38,7 @@ namespace Ixdalor.Tests
             Application.platform = RuntimePlatform.Android;
             try
             {
-                Restart();
+                Engine.Restart();
                 Assert.Equal("device-7", Platform.Instance.DUID);
                 Assert.Equal("Tel", AnalyticsEvent.GetDefaultAnalyticsFields()["carrier"]);
                 var cookies = AndroidJavaClass.Calls.Select(c => (string)c.Item3[0]).Single(json => json.Contains(Name.SetCookies));
@@ -59,7 +49,7 @@ namespace Ixdalor.Tests
             {
                 AndroidJavaClass.Answer = null;
                 Engine.Editor();
-                Restart();
+                Engine.Restart();
             }
         }
 
@@ -73,8 +63,8 @@ namespace Ixdalor.Tests
                     new[] { "2481", "test_service", "" }, new[] { "2481", "test_service", "bm90IGEgdmVyaWZpZXI=" },
                     new[] { "2481", "no_such_server", Verifier } })
                 {
-                    SaveConfig(config[0], config[1], config[2]);
-                    Restart();
+                    Engine.SaveConfig(config[0], config[1], config[2]);
+                    Engine.Restart();
                     Assert.False(Platform.initialized);
                 }
                 // outside production the reason is shown in a mock dialog
@@ -83,8 +73,8 @@ namespace Ixdalor.Tests
             }
             finally
             {
-                SaveConfig("2481", "test_service", Verifier);
-                Restart();
+                Engine.SaveConfig("2481", "test_service", Verifier);
+                Engine.Restart();
             }
         }
 
@@ -102,7 +92,7 @@ namespace Ixdalor.Tests
             }
             finally
             {
-                SaveConfig("2481", "test_service", Verifier);
+                Engine.SaveConfig("2481", "test_service", Verifier);
             }
         }
 
