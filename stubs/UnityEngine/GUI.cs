@@ -58,7 +58,6 @@ namespace UnityEngine
     {
         public GUIStyle button { get; } = new GUIStyle();
         public GUIStyle box { get; } = new GUIStyle();
-        public GUIStyle label { get; } = new GUIStyle();
     }
 
     public class GUILayoutOption

@@ -57,21 +57,14 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private Color[] pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
         public void SetPixel(int x, int y, Color color)
         {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-            {
-                pixels[y * width + x] = color;
-            }
         }
 
         public void Apply()
@@ -88,7 +81,6 @@ namespace UnityEngine
             }
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            pixels = new Color[width * height];
             return true;
         }
     }

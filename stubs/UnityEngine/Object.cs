@@ -78,11 +78,6 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() where T : Component
-        {
-            return components.OfType<T>().FirstOrDefault();
-        }
-
         public void SendMessage(string methodName, object value)
         {
             foreach (var component in components.ToArray())
