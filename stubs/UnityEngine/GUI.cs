@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: immediate-mode GUI. Nothing is drawn; each call records its text
-// for Host.Texts, and a button returns true on the pass after Host.Click named its label.
+// for Host.Texts, a button returns true on the pass after Host.Click named its label, and the text
+// field drawn right after the label that Host.Type named returns the typed text on the next pass.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -68,6 +69,8 @@ namespace UnityEngine
     {
         internal static List<string> drawn = new List<string>();
         internal static string pendingClick;
+        internal static string typedLabel;
+        internal static string typedText;
 
         public static GUISkin skin { get; } = new GUISkin();
 
@@ -132,6 +135,11 @@ namespace UnityEngine
 
         public static string TextField(string text, params GUILayoutOption[] options)
         {
+            if (GUI.drawn.Count > 0 && GUI.drawn[GUI.drawn.Count - 1].Trim() == GUI.typedLabel)
+            {
+                text = GUI.typedText;
+                GUI.typedLabel = null;
+            }
             return GUI.Draw(text);
         }
 

@@ -1,4 +1,5 @@
 using Ixdalor.Core.Base.Ui;
+using Ixdalor.Core.Base.Util;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +16,7 @@ namespace Ixdalor.Tests
             AddAction("Go", () =>
             {
                 clicks++;
-                showMessage("went {0}", clicks);
+                showMessage("went {0} to {1}", clicks, DicUtil.GetStr(textValues, "frame"));
             });
             AddAction(Other);
         }
@@ -42,12 +43,15 @@ namespace Ixdalor.Tests
             Assert.Contains("Other", Host.Texts);
             Assert.Contains(Host.Texts, t => t.Contains("AppID:2481"));
 
+            Host.Type("Section", "3");
+            Engine.Frames(1);
+            Assert.Contains("3", Host.Texts);
             Host.Click("Go");
             Engine.Frames(1);
             Assert.Equal(1, ui.clicks);
             // the message is toasted on the next pass
             Engine.Frames(1);
-            Assert.Contains("went 1", Host.Texts);
+            Assert.Contains("went 1 to 3", Host.Texts);
             UnityEngine.Object.Destroy(ui.gameObject);
             Engine.Frames(1);
         }
