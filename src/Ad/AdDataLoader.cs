@@ -105,8 +105,8 @@ namespace Ixdalor.Ad
         }
 
         /// <summary>
-        /// Entries that are not dictionaries, or whose "id" is missing or empty, are skipped
-        /// silently. A bad frameId in a kept entry still throws from the AdData constructor.
+        /// Entries that are not dictionaries, whose "id" is missing or empty, or whose frameId is
+        /// not a FrameId, are skipped silently.
         /// </summary>
         List<AdData> GetAdDataList(IDictionary response)
         {
@@ -115,7 +115,8 @@ namespace Ixdalor.Ad
             List<AdData> dataList = new List<AdData>();
 			foreach (var data in entry) {
                 if (data is IDictionary && 
-                    !string.IsNullOrEmpty(DicUtil.GetStr((IDictionary)data, "id", string.Empty))) {
+                    !string.IsNullOrEmpty(DicUtil.GetStr((IDictionary)data, "id", string.Empty)) &&
+                    System.Enum.TryParse(DicUtil.GetStr((IDictionary)data, "frameId", string.Empty), out FrameId _)) {
 					dataList.Add(new AdData((IDictionary)data));
 				}
 			}

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Ixdalor.Ad;
 using Ixdalor.Core.Base.Net;
 using Ixdalor.Core.SDK;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
@@ -126,7 +128,7 @@ namespace Ixdalor.Tests
         }
 
         [Fact]
-        public void RpcErrorsBecomeHttpErrorsAndAdErrors()
+        public async Task RpcErrorsBecomeHttpErrorsAndAdErrors()
         {
             var rpc = Call("promotion.fireClick");
             Assert.Equal(400, rpc.Code);
@@ -152,6 +154,19 @@ namespace Ixdalor.Tests
             finally
             {
                 Engine.UseAdServer();
+            }
+
+            // a body that is not JSON
+            using (var notJson = WebApplication.CreateSlimBuilder().Build())
+            {
+                notJson.Urls.Add("http://127.0.0.1:0");
+                notJson.Run(context => context.Response.WriteAsync("not json"));
+                await notJson.StartAsync();
+                Environment.SetEnvironmentVariable("http_proxy", notJson.Urls.First());
+                var (ads, error) = Load(1, FrameId.Frame1);
+                Engine.UseAdServer();
+                Assert.Null(ads);
+                Assert.Equal(new object[] { ErrorType.SERVER_ERROR, 400, "not json" }, new object[] { error.ErrorType, error.Code, error.Description });
             }
 
             try

@@ -102,6 +102,17 @@ namespace Ixdalor.Tests
             Assert.Throws<Exception>(() => SerializeXmlUtil.Save("xmlFile", Config("x4")));
             Engine.Editor();
 
+            // an empty dictionary element leaves the reader at the element after it
+            foreach (var dictionaryXml in new[] { "<r><d/><next>x</next></r>", "<r><d><KeyValueItem><Key>k</Key><Value>v</Value></KeyValueItem></d><next>x</next></r>" })
+            {
+                var reader = System.Xml.XmlReader.Create(new StringReader(dictionaryXml));
+                reader.ReadToDescendant("d");
+#pragma warning disable CS0618 // obsolete only for Unity's micro mscorlib
+                new SerializableDictionary<string, string>().ReadXml(reader);
+#pragma warning restore CS0618
+                Assert.Equal("next", reader.Name);
+            }
+
             var table = new SerializableHashtable(new Hashtable { { "k", "v" } });
             Assert.True(SerializeBinUtil.Save("binFile", table));
             Assert.Equal("v", ((Hashtable)SerializeBinUtil.Load("binFile"))["k"]);

@@ -77,15 +77,17 @@ namespace Ixdalor.Tests
         }
 
         [Fact]
-        public void RuntimeChecksThePlatformKeepsIdsAndRunsCommands()
+        public async Task RuntimeChecksThePlatformKeepsIdsAndRunsCommands()
         {
             Assert.True(Runtime.IsUnityEditorOrPCPlayer());
-            Assert.False(Runtime.IsRunnableInUnityEditor());
+            Assert.True(Runtime.IsRunnableInUnityEditor());
             Assert.Equal(Runtime.GetDUID(), Runtime.GetDUID());
             Assert.Matches("^[0-9a-f]{40}$", Runtime.GetHashDeviceId());
             Assert.Equal("hi\n", Runtime.ExecCommand("echo", "hi", null));
             Assert.Null(Runtime.ExecCommand("false", null, null));
             Assert.Null(Runtime.ExecCommand(null, null, null));
+            // a command that fills its error pipe before it ends
+            Assert.Equal("done\n", await Task.Run(() => Runtime.ExecCommand("sh", "-c \"seq 30000 >&2; echo done\"", null)).WaitAsync(TimeSpan.FromSeconds(20)));
 
             Application.platform = RuntimePlatform.Android;
             Assert.True(Runtime.IsAndroid());

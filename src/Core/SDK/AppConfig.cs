@@ -75,12 +75,12 @@ namespace Ixdalor.Core.SDK
             // thread.
             lock (syncLock) {
                 try {
+                    Backup = Instance;
                     Instance.appId = appId;
                     Instance.serverType = serverType;
                     Instance.verifier = verifier;
                     Instance.useIDFA = useIDFA;
                     Instance.useAdvertisingID = useAdvertisingID;
-                    Backup = Instance;
                     SerializeXmlUtil.SaveToAssets(CONFIG_NAME, instance);
                 } catch (Exception e){
                     MLog.ex(e);

@@ -75,6 +75,7 @@ namespace Ixdalor.Core.SDK
                 {
                     // Coverting JSON String to Dictionary
                     var response = covertDic(content);
+                    if (response == null) return;
                     // An "error" member turns an HTTP success into OnError with status 400 and
                     // that error's message.
                     var detail_error = DicUtil.GetDic(response, "error");
@@ -111,14 +112,14 @@ namespace Ixdalor.Core.SDK
             Dictionary<string, object> ret;
             try
             {
-                ret = JSONUtil.Deserialize(content);
+                ret = JSONUtil.Deserialize(content) ?? throw new FormatException("Not a JSON object: " + content);
             }
             catch (Exception ex)
             {
                 MLog.ex(ex);
-                // A parse failure calls OnError with null, so error handlers must accept null. The
-                // method then returns null.
-                if (OnError != null) OnError(null);
+                // A body that is not a JSON object is reported as 400 with the whole body, and the
+                // method returns null.
+                if (OnError != null) OnError(new HttpError(400, content));
                 return null;
             }
             return ret;

@@ -123,9 +123,7 @@ namespace Ixdalor.Core.Base.Ui
                     cmd.ExecuteInEditor = (jsonString) => 
                     {
                         this.viewObj.Visible = true;
-                        // This passes the original argument, which may be empty, rather than the
-                        // stored about:blank.
-                        this.viewObj.SendBridgeObj("HandleOnPageFinished", loadUrl);
+                        this.viewObj.SendBridgeObj("HandleOnPageFinished", this.loadUrl);
                         return Command.DEFAULT_SUCCESS;
                     };
                 });

@@ -86,6 +86,9 @@ namespace Ixdalor.Core.Base.Util {
 				    }
 			    }
 			}
+			if(texture == null) {
+				DestroyImmediate(tempTexture);
+			}
 		}
 
 		private IEnumerator SaveFile( string savePath, byte[] bytes)

@@ -23,11 +23,11 @@ namespace Ixdalor.Core.Base.Util {
 				if( storageMap.ContainsKey( prefName)) {
 					weakRef = storageMap[ prefName];
 				}
-				if(weakRef == null || weakRef.Target == null) {
-					weakRef = new WeakReference(new ObjectStorage());
-					DicUtil.AddObj( storageMap, prefName, weakRef);
+				ObjectStorage obj = weakRef == null ? null : (ObjectStorage)weakRef.Target;
+				if(obj == null) {
+					obj = new ObjectStorage();
+					DicUtil.AddObj( storageMap, prefName, new WeakReference(obj));
 				}
-				ObjectStorage obj = (ObjectStorage)weakRef.Target;
 				obj.mPrefName = prefName;
 				obj.mPreferences = new SharedPreferences( prefName);
 				return obj;
@@ -62,7 +62,9 @@ namespace Ixdalor.Core.Base.Util {
 				List<T> lstResult = new List<T>();
 				foreach (KeyValuePair<string, System.Object> element in dicPreferences) {
 					SerializableContainer obj = SerializeXmlUtil.LoadFromXML<SerializableContainer>(element.Value.ToString());
-					lstResult.Add( obj.Deserialize() as T);
+					if( obj != null) {
+						lstResult.Add( obj.Deserialize() as T);
+					}
 				}
 				return lstResult;
 			}
@@ -136,7 +138,9 @@ namespace Ixdalor.Core.Base.Util {
 
 		public void Release() {
 			lock( mPreferences) {
-				storageMap.Remove( mPrefName);
+				lock( storageMap) {
+					storageMap.Remove( mPrefName);
+				}
 				mPrefName = null;
 				mPreferences = null;
 			}

@@ -38,9 +38,9 @@ namespace Ixdalor.Core.Base.Util{
 
 		public static bool IsRunnableInUnityEditor() {
             if(IsUnityEditorOrPCPlayer()) {
-			    return false;
+			    return true;
 			}
-			return true;
+			return false;
 		}
 		
 		public static void DumpEnv() {
@@ -137,9 +137,10 @@ namespace Ixdalor.Core.Base.Util{
 			string output = null;
 
 			try {
-				Process process = Process.Start(startInfo);
+				using Process process = Process.Start(startInfo);
+				var error_read = process.StandardError.ReadToEndAsync();
 				string output_str = process.StandardOutput.ReadToEnd();
-				string error_str = process.StandardError.ReadToEnd();
+				string error_str = error_read.Result;
 				MLog.i("STDOUT : " + output_str);
 				MLog.i("STDERR : " + error_str);
 				MLog.i("CURRENT DIR" + System.IO.Directory.GetCurrentDirectory());

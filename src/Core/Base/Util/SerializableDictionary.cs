@@ -9,7 +9,7 @@ namespace Ixdalor.Core.Base.Util{
 
 	[Obsolete( "it is not available in strippinglevel(Usemicromscorlib)")]
     [Serializable()]
-    class SerializableDictionary<TKey, TValue> : System.Collections.Generic.Dictionary<TKey, TValue>, IXmlSerializable {
+    public class SerializableDictionary<TKey, TValue> : System.Collections.Generic.Dictionary<TKey, TValue>, IXmlSerializable {
         public SerializableDictionary() { }
 
 		/** IXmlSerializable impl */
@@ -19,10 +19,11 @@ namespace Ixdalor.Core.Base.Util{
         public void ReadXml(XmlReader reader) {
 
             XmlSerializer keyValueSerializer = new XmlSerializer(typeof(KeyValueItem<TKey, TValue>));
+            bool isEmpty = reader.IsEmptyElement;
             // move past container
             reader.Read();
 
-            if (reader.IsEmptyElement) { return; }
+            if (isEmpty) { return; }
 
             try {
                 while (reader.NodeType != XmlNodeType.EndElement) {
