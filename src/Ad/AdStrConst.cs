@@ -41,10 +41,7 @@ namespace Ixdalor.Ad
         public const string iconSize = "iconSize";
         public const string width = "width";
         public const string height = "height";
-        /// <summary>
-        /// The constant is named proceedButon, but the key it sends is spelled proceedButtonLabel.
-        /// </summary>
-        public const string proceedButonLabel = "proceedButtonLabel";
+        public const string proceedButtonLabel = "proceedButtonLabel";
         public const string cancelButtonLabel = "cancelButtonLabel";
         public const string result = "result";
         public const string entry = "entry";

@@ -100,7 +100,7 @@ namespace Ixdalor.Ad
                 // The proceed label is kept because the dismiss handler tells a proceed press from
                 // a cancel by comparing the button text with it. If both labels are the same,
                 // either button counts as proceed.
-                string ok = DicUtil.GetStr(entryData, AdStrConst.proceedButonLabel, "OK");
+                string ok = DicUtil.GetStr(entryData, AdStrConst.proceedButtonLabel, "OK");
                 textDialog.SetOkLabel(ok);
                 textDialog.SetCancelLabel(DicUtil.GetStr(entryData, AdStrConst.cancelButtonLabel, "Cancel"));
                 // The dismiss callback fires for both buttons, before any click reporting.

@@ -73,8 +73,8 @@ namespace Ixdalor.Core.SDK
                 // inside it are not reported either.
                 if (OnSuccess != null)
                 {
-                    // Coverting JSON String to Dictionary
-                    var response = covertDic(content);
+                    // Converting JSON String to Dictionary
+                    var response = convertDic(content);
                     if (response == null) return;
                     // An "error" member turns an HTTP success into OnError with status 400 and
                     // that error's message.
@@ -107,7 +107,7 @@ namespace Ixdalor.Core.SDK
             http_client.PostJSON(url, json);
         }
 
-        private Dictionary<string, object> covertDic(string content)
+        private Dictionary<string, object> convertDic(string content)
         {
             Dictionary<string, object> ret;
             try
