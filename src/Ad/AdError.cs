@@ -40,8 +40,7 @@ namespace Ixdalor.Ad
         }
 
 		internal static AdError CreateInternalSDKError(string description) {
-			AdError rv = new AdError (){ Code = 0, ErrorType = ErrorType.INTERNAL_ERROR, Description = description };
-            return rv;
+			return new AdError (){ Code = 0, ErrorType = ErrorType.INTERNAL_ERROR, Description = description };
 		}
     }
 }

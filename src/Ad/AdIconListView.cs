@@ -119,12 +119,12 @@ namespace Ixdalor.Ad
 
             if (bannerPosition == BannerPosition.Top)
             {
-                webView.SetSize(-1, BANNER_HEIGHT);
+                webView.SetSize(UiSize.MATCH_SCREEN, BANNER_HEIGHT);
                 webView.SetGravity(BANNER_HEIGHT);
             }
             else
             {
-                webView.SetSize(-1, BANNER_HEIGHT);
+                webView.SetSize(UiSize.MATCH_SCREEN, BANNER_HEIGHT);
                 webView.SetGravity(80);
             }
             webView.SetVisible(true);
@@ -134,7 +134,7 @@ namespace Ixdalor.Ad
             {
                 // The mock window is given the same number that SetGravity received for the chosen
                 // position.
-                MockNotificationWindow.Show (GetType () + " appeared.", (int)Position == 0 ? BANNER_HEIGHT : 80);
+                MockNotificationWindow.Show (GetType () + " appeared.", Position == BannerPosition.Top ? BANNER_HEIGHT : 80);
             }
         }
 

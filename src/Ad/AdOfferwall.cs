@@ -88,8 +88,7 @@ namespace Ixdalor.Ad {
         /// </summary>
         protected override WebView getWebView()
         {
-            DashboardDialog webView = new DashboardDialog(this.GetType().Name);
-            return webView;
+            return new DashboardDialog(this.GetType().Name);
         }
     }
 }

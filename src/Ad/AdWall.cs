@@ -30,8 +30,7 @@ namespace Ixdalor.Ad
 
         protected override WebView getWebView()
         {
-            DashboardDialog webView = new DashboardDialog(this.GetType().Name);
-            return webView;
+            return new DashboardDialog(this.GetType().Name);
         }
     }
 }

@@ -79,8 +79,7 @@ namespace Ixdalor.Ad
 
         protected override WebView getWebView()
         {
-            WebViewDialog webView = new WebViewDialog(this.GetType().Name);
-            return webView;
+            return new WebViewDialog(this.GetType().Name);
         }
 
         protected void ShowDialog(String message)

@@ -109,10 +109,9 @@ namespace Ixdalor.Core.SDK
 
         private Dictionary<string, object> convertDic(string content)
         {
-            Dictionary<string, object> ret;
             try
             {
-                ret = JSONUtil.Deserialize(content) ?? throw new FormatException("Not a JSON object: " + content);
+                return JSONUtil.Deserialize(content) ?? throw new FormatException("Not a JSON object: " + content);
             }
             catch (Exception ex)
             {
@@ -122,15 +121,13 @@ namespace Ixdalor.Core.SDK
                 if (OnError != null) OnError(new HttpError(400, content));
                 return null;
             }
-            return ret;
         }
 
         private string getOAuthHeader(string strBody, string url)
         {
             var oauth = new OAuth();
             // Signed as a POST with no extra parameters besides the body.
-            var header = oauth.GetAuthorizationHeader("POST", url, null, strBody);
-            return header;
+            return oauth.GetAuthorizationHeader("POST", url, null, strBody);
         }
 
         private HttpClient getHTTPClient(string header)

@@ -190,8 +190,7 @@ namespace Ixdalor.Core.SDK
                 // Cookie names are "SP_" + "AD_" + key, for example "SP_AD_SDK_TYPE". SP_SDK_DUID
                 // has no AD_ part. The domain has a leading dot so the cookies cover subdomains of
                 // the base domain.
-                string adStr = string.Empty;
-                adStr = "AD_";
+                string adStr = "AD_";
                 SDKCookies = new Dictionary<string, string> {
                         {("SP_" + adStr + "SDK_TYPE"), SDKType},
                         {("SP_" + adStr + "SDK_GAME_ID"), config.appId},
@@ -220,7 +219,7 @@ namespace Ixdalor.Core.SDK
         /// </summary>
         private Dictionary<string, object> getNativeInitData(string appId, string consumerSecret, int useAdvertisingID)
         {
-            var command = new global::Ixdalor.Core.Base.Bridge.Command (Name.CmdSDKInitialize);
+            var command = new Command (Name.CmdSDKInitialize);
             command.AddParam (Name.appId, appId);
             command.AddParam (Name.consumerSecret, consumerSecret);
             command.AddParam(Name.debug_log, MLog.isDebugLogEnabled());
@@ -230,20 +229,20 @@ namespace Ixdalor.Core.SDK
             command.ExecuteInEditor += delegate(string json) {
                 CommandResult result = new CommandResult ();
                 var dic = new Dictionary<string, string> {
-                    {Name.duid , global::Ixdalor.Core.Base.Util.Runtime.GetDUID()},
-                    {Name.sdkDuid , global::Ixdalor.Core.Base.Util.Runtime.GetHashDeviceId()},
+                    {Name.duid , Runtime.GetDUID()},
+                    {Name.sdkDuid , Runtime.GetHashDeviceId()},
                     {Name.acceptLang , "ja-jp"},
                 };
                 result.retValue = JSONUtil.Serialize (dic);
                 return result;
             };
-            global::Ixdalor.Core.Base.Bridge.CommandResult rs = command.Execute ();
+            CommandResult rs = command.Execute ();
             // Any nonzero return code aborts initialization through the catch in Init.
             if (rs.retCode != 0) {
                 throw new Exception ("SDK is not initialized.");
             }
             Dictionary<string, object> dataDic = JSONUtil.Deserialize (rs.retValue);
-            global::Ixdalor.Core.Base.Util.DicUtil.Dump (dataDic);
+            DicUtil.Dump (dataDic);
 
             return dataDic;
         }
@@ -253,10 +252,8 @@ namespace Ixdalor.Core.SDK
         /// </summary>
         private static bool EnableDebugMode()
         {
-            bool enableDebug = false;
             TextAsset json_data = Resources.Load("Settings/ENABLE_DEBUG_LOG") as TextAsset;
-            enableDebug = (json_data != null);
-            return enableDebug;
+            return json_data != null;
         }
     }
 }

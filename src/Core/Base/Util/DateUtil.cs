@@ -20,8 +20,7 @@ namespace Ixdalor.Core.Base.Util
 
         public static long GetCurrentMilliseconds()
         {
-            long result = (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalMilliseconds;
-            return result;
+            return (long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalMilliseconds;
         }
 
     }

@@ -27,10 +27,7 @@ namespace Ixdalor.Core.Base.Util
             foreach (DictionaryEntry entry in dic)
             {
                 string key = entry.Key.ToString();
-                string val = string.Empty;
-                var item = (DictionaryEntry)entry;
-                key = item.Key.ToString();
-                val = item.Value.ToString();
+                string val = entry.Value.ToString();
                 builder.Append(string.Format("{0}={1}\n", key, val));
             }
             

@@ -46,7 +46,7 @@ namespace Ixdalor.Core.Base.Util {
 				string xmlString = mPreferences.GetString( objKey);
 				SerializableContainer obj = SerializeXmlUtil.LoadFromXML<SerializableContainer>( xmlString);
 				if( obj == null) {
-					return null as T;
+					return null;
 				}
 				return obj.Deserialize() as T;
 			}
