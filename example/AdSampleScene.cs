@@ -3,7 +3,7 @@ using Ixdalor.Core.Base.Ui;
 using Ixdalor.Core.Base.Util;
 
 /// <summary>
-/// A game's sample scene: one button per ad job, a text field for the frame id, and each result
+/// A game's sample scene: one button per ad call, a text field for the frame id, and each result
 /// or error toasted. Pending counts the requests still waiting for an answer.
 /// </summary>
 public class AdSampleScene : TestUi

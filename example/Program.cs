@@ -4,7 +4,7 @@ using UnityEngine;
 // The host's part: puts the Unity stand-in up with the sample scene, clicks the buttons named on
 // the command line in turn (LABEL=TEXT types TEXT into the field after that label), advances frames
 // until each click's work is done, and prints what the scene drew. Exits 1 when a button or label
-// is missing, an answer does not come, or an ad job failed.
+// is missing, an answer does not come, or an ad request failed.
 Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 var scene = new GameObject("AdSampleScene").AddComponent<AdSampleScene>();
 Host.Step(0.1f);

@@ -41,9 +41,9 @@ namespace Ixdalor.Core.SDK
         public string TokenSecret {get; set;}
 
 		/// <summary>
-		/// Gets or sets the user I.
+		/// Gets or sets the user ID.
 		/// </summary>
-		/// <value>The user I.</value>
+		/// <value>The user ID.</value>
         public string UserID {get; set;}
     }
 }

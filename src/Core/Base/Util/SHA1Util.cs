@@ -10,10 +10,10 @@ namespace Ixdalor.Core.Base.Util
     public class SHA1Util
     {
 		/// <summary>
-		/// Gets the SH a1 base64.
+		/// Gets the SHA-1 digest in Base64.
 		/// </summary>
 		/// <returns>
-		/// The SH a1 base64.
+		/// The SHA-1 digest in Base64.
 		/// </returns>
 		/// <param name='str'>
 		/// String.
@@ -32,9 +32,9 @@ namespace Ixdalor.Core.Base.Util
 		}
 
 		/// <summary>
-		/// Gets the SH a1 hex.
+		/// Gets the SHA-1 digest in hex.
 		/// </summary>
-		/// <returns>The SH a1 hex.</returns>
+		/// <returns>The SHA-1 digest in hex.</returns>
 		/// <param name="str">String.</param>
 		public static string GetSHA1Hex(string str)
 		{

@@ -230,8 +230,8 @@ namespace Ixdalor.Core.Base.Util
 		/// <summary>
 		/// Loads from XML.
 		/// </summary>
-		/// <returns>The from XM.</returns>
-		/// <param name="strXml">String XM.</param>
+		/// <returns>The object read from the XML.</returns>
+		/// <param name="strXml">XML string.</param>
 		/// <typeparam name="T">The 1st type parameter.</typeparam>
 		public static T LoadFromXML<T>(string strXml)
 			where T : class
@@ -243,8 +243,8 @@ namespace Ixdalor.Core.Base.Util
 		/// <summary>
 		/// Loads from XML.
 		/// </summary>
-		/// <returns>The from XM.</returns>
-		/// <param name="strXml">String XM.</param>
+		/// <returns>The object read from the XML.</returns>
+		/// <param name="strXml">XML string.</param>
 		/// <param name="type">Type.</param>
 		public static object LoadFromXML(string strXml, Type type)
 		{
